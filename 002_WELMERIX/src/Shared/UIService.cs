@@ -127,7 +127,7 @@ namespace WELMERIX
                 }
                 if (typeId != 0)
                 {
-                    queries.Add("type", typeId.ToString());
+                    queries = new Dictionary<string, string>(queries) { ["type"] = typeId.ToString() };
                 }
 
                 returnList = await eventService.get(queries).ConfigureAwait(false);

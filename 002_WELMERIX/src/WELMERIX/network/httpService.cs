@@ -36,7 +36,7 @@ namespace WELMERIX
         /// <param name="httpParams"></param>
         /// <param name="appendStraight"></param>
         /// <returns></returns>
-        public async Task<string> authGet(string baseExtention, Dictionary<string, string> httpParams, bool appendStraight = false)
+        public async Task<string> authGet(string baseExtention, Dictionary<string, string> httpParams = null, bool appendStraight = false)
         {
             try
             {

@@ -52,11 +52,11 @@ namespace WELMERIX.services.onyx_service
             {
                 string token = await getToken().ConfigureAwait(false);
 
-                JArray resonse = (JObject.Parse(await http.authGet("/api/v2.5/campaigns/{0}/push", appId, "Authorization", "Bearer " + token).ConfigureAwait(false))["campaign-push"] as JArray);
+                JArray resonse = (JObject.Parse(await http.authGet("/api/v2.5/campaigns/{0}/push", appId, "Bearer", token).ConfigureAwait(false))["campaign-push"] as JArray);
                 foreach (var item in resonse)
                 {
                     var id = item["content"]["id"];
-                    var httpResonse = JObject.Parse(await http.authGet("/api/v2.5/coupons/" + id, appId, "Authorization", "Bearer " + token).ConfigureAwait(false))["coupon"];
+                    var httpResonse = JObject.Parse(await http.authGet("/api/v2.5/coupons/" + id, appId, "Bearer", token).ConfigureAwait(false))["coupon"];
                     smartSpaces.Add(new smartSpace()
                    {
                        id = int.Parse(httpResonse["id"].ToString()),
