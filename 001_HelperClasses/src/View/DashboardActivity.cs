@@ -10,12 +10,11 @@ using Android.Widget;
 using Android.Media;
 using Android.Views.Animations;
 using Java.Lang;
-using WELMERIX.Model;
 using Android.Content;
 
 namespace GARVILIO
 {
-    [Activity(Label = "", Theme = "@style/AppThemeWhite", ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Label = "", Theme = "@style/AppThemeWhite", ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = true)]
     public class DashboardActivity : BaseActivity, View.IOnClickListener
     {
 

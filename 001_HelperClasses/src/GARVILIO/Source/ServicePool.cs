@@ -55,11 +55,11 @@ namespace GARVILIO {
         /// <param name="context">Context.</param>
         public ServicePool(Context context) {
             if (service == null) {
-                service = new serviceCreator (context.Resources.GetString (Resource.String.url), context.Resources.GetString (Resource.String.bid), context.Resources.GetString (Resource.String.authKey));
+                service = new serviceCreator (context.Resources.GetString (Resource.String.bid), context.Resources.GetString (Resource.String.authKey), context.Resources.GetString (Resource.String.url));
             }
 
             if (this.smartSpace_service == null) {
-                this.smartSpace_service = new smartSpaceService (context.Resources.GetString (Resource.String.sk_url), context.Resources.GetString (Resource.String.sk_bid), Integer.ParseInt(context.Resources.GetString (Resource.String.sid)));
+                this.smartSpace_service = new smartSpaceService (context.Resources.GetString (Resource.String.sk_bid), context.Resources.GetString (Resource.String.sk_url), Integer.ParseInt(context.Resources.GetString (Resource.String.sid)));
             }
 
             if (proximity_service == null) {

@@ -17,7 +17,6 @@ using Android.Views.Animations;
 using Android.Widget;
 using WELMERIX;
 using Newtonsoft.Json;
-using Refractored.Controls;
 using Square.Picasso;
 using System.Linq;
 using System.Runtime;

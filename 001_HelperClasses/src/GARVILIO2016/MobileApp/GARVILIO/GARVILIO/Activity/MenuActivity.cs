@@ -12,7 +12,6 @@ using Android.Graphics.Drawables;
 using Android.Animation;
 
 using GARVILIO;
-using DDWAPIPCL;
 using Android.Content;
 using Android.Hardware;
 using Android.Content.PM;

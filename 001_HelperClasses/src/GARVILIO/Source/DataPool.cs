@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Android.Content;
+using WELMERIX;
+
+namespace GARVILIO {
+    /// <summary>
+    /// Gives the screens their data, through the one service pool
+    /// </summary>
+    public class DataPool {
+
+        private static DataPool instance;
+
+        private ServicePool servicePool;
+
+        /// <summary>
+        /// Gets the data pool, made once with the app's settings.
+        /// </summary>
+        public static DataPool getInstance (Context context) {
+            if (instance == null) {
+                instance = new DataPool () { servicePool = new ServicePool (context) };
+            }
+            return instance;
+        }
+
+        public Task<List<ddwevent>> getEvents (Dictionary<string, string> filter) {
+            return servicePool.UI.getExhibitions (filter);
+        }
+
+        public Task<List<ddwevent>> getActivities (Dictionary<string, string> filter) {
+            return servicePool.UI.getActivies (filter);
+        }
+
+        public Task<List<ddwevent>> getGARVILIOMusics (Dictionary<string, string> filter) {
+            return servicePool.UI.getGarvilioMusicEvents (filter);
+        }
+
+        public Task<List<ddwevent>> getFoods (Dictionary<string, string> filter) {
+            return servicePool.UI.getFoodNDrinks (filter);
+        }
+
+        public Task<List<ddwevent>> getHappeningNow () {
+            return servicePool.UI.getHappeningNow ();
+        }
+
+        public Task<List<ddwevent>> getNearMe (double latitude, double longitude) {
+            return servicePool.UI.getAroundMe (latitude, longitude);
+        }
+
+        public Task<List<ddwevent>> getSearchList (Dictionary<string, string> filter, string type) {
+            return servicePool.UI.searchEvents (filter, type);
+        }
+
+        public Task<List<ddwevent>> getRouteEvents (int routeId) {
+            return servicePool.UI.getRouteEvents (routeId);
+        }
+
+        public Task<ddwevent> getEventDetails (int id) {
+            return servicePool.UI.getEventDetails (id);
+        }
+
+        public Task<bool> Recommend (string userId, int eventId) {
+            return servicePool.UI.addRecommendation (userId, eventId);
+        }
+
+        public Task<bool> unRecommend (string userId, int eventId) {
+            return servicePool.UI.removeRecommendation (userId, eventId);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Android.App;
+
+namespace GARVILIO
+{
+    public class WalkthroughActivity : Activity
+    {
+    }
+}
