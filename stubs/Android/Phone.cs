@@ -234,7 +234,7 @@ namespace Android.StandIn
                 s.AppendLine("activity " + top.GetType().Name + (top is Android.Support.V7.App.AppCompatActivity compat ? " title \"" + compat.SupportActionBar.Title + "\"" : ""));
                 if (top.Menu != null)
                     foreach (var item in top.Menu.Items.Where(i => i.IsVisible)) s.AppendLine("menu " + item);
-                foreach (var view in Shown().Where(v => v.Id != -1 || v is TextView || (v as ImageView)?.Shows != null))
+                foreach (var view in Shown().Where(v => v.Id != -1 || v is TextView || v is Android.Support.V4.View.ViewPager || (v as ImageView)?.Shows != null))
                 {
                     int depth = 0;
                     for (var p = view.Parent; p != null; p = p.Parent) depth++;

@@ -201,6 +201,7 @@ namespace GARVILIO
         private void setOnClickListener()
         {
             readmoreText.SetOnClickListener(this);
+            dpContainer.SetOnClickListener(this);
             Tab1.SetOnClickListener(this);
             Tab2.SetOnClickListener(this);
             Tab3.SetOnClickListener(this);        

@@ -146,6 +146,7 @@ namespace GARVILIO
 
         private void setOnClickListener()
         {
+            Tab2.SetOnClickListener(this);
             Tab3.SetOnClickListener(this);
             Sort1.SetOnClickListener(this);
             Sort2.SetOnClickListener(this);
