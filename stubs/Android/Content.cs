@@ -137,6 +137,8 @@ namespace Android.Content
 
         public virtual Android.Content.Res.Resources Resources => Phone.Current.Resources;
 
+        public string GetString(int resId) => Resources.GetString(resId);
+
         public virtual object GetSystemService(string name) => Phone.Current.Service(name);
 
         public virtual void StartActivity(Intent intent) => Phone.Current.StartActivity(intent);

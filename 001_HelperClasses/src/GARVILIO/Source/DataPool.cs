@@ -59,6 +59,26 @@ namespace GARVILIO {
             return servicePool.UI.getEventDetails (id);
         }
 
+        public Task<List<filter>> getExhibitionFilter () {
+            return servicePool.UI.getExhibitionFilter ();
+        }
+
+        public Task<List<filter>> getActivitiesFilter () {
+            return servicePool.UI.getActivitiesFilter ();
+        }
+
+        public Task<List<filter>> getGarvilioMusicFilter () {
+            return servicePool.UI.getGarvilioMusicFilter ();
+        }
+
+        public Task<List<filter>> getFoodNDrinksFilter () {
+            return servicePool.UI.getFoodNDrinksFilter ();
+        }
+
+        public Task<List<filter>> getAllFilters () {
+            return servicePool.UI.getAllFilters ();
+        }
+
         public Task<bool> Recommend (string userId, int eventId) {
             return servicePool.UI.addRecommendation (userId, eventId);
         }
