@@ -51,6 +51,14 @@ namespace GARVILIO {
             return servicePool.UI.searchEvents (filter, type);
         }
 
+        public Task<List<ddwroute>> getRoutes () {
+            return servicePool.UI.getRoutes ();
+        }
+
+        public Task<List<ddwevent>> getMyRecommendations () {
+            return servicePool.UI.getMyRecommendations ();
+        }
+
         public Task<List<ddwevent>> getRouteEvents (int routeId) {
             return servicePool.UI.getRouteEvents (routeId);
         }
