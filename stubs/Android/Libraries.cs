@@ -200,4 +200,50 @@ namespace Xamarin.Facebook
     {
         public static void SdkInitialize(Context context) { }
     }
+
+    public interface ICallbackManager { }
+
+    public static class CallbackManagerFactory
+    {
+        class CallbackManager : ICallbackManager { }
+        public static ICallbackManager Create() => new CallbackManager();
+    }
+
+    public interface IFacebookCallback
+    {
+        void OnSuccess(Java.Lang.Object result);
+        void OnCancel();
+        void OnError(FacebookException error);
+    }
+
+    public class FacebookException : Exception { }
+
+    public class AccessToken
+    {
+        internal AccessToken(string userId) { UserId = userId; }
+        public string UserId { get; }
+    }
+}
+
+namespace Xamarin.Facebook.Login
+{
+    public class LoginResult : Java.Lang.Object
+    {
+        internal LoginResult(AccessToken token) { AccessToken = token; }
+        public AccessToken AccessToken { get; }
+    }
+
+    /// <summary>Signs in the account the phone was given; without one the person cancels.</summary>
+    public class LoginManager
+    {
+        IFacebookCallback callback;
+        public static LoginManager Instance { get; } = new LoginManager();
+        public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) { this.callback = callback; }
+
+        public void LogInWithReadPermissions(Android.App.Activity activity, ICollection<string> permissions) => Phone.Current.Looper.Post(() =>
+        {
+            if (Phone.Current.FacebookUser != null) callback.OnSuccess(new LoginResult(new AccessToken(Phone.Current.FacebookUser)));
+            else callback.OnCancel();
+        });
+    }
 }

@@ -185,6 +185,9 @@ namespace Android.StandIn
 
         public string Text(string id) => View<TextView>(id).Text;
 
+        /// <summary>The name of the view's background resource, if it has one.</summary>
+        public string Background(View view) => view.BackgroundResource == 0 ? null : Resources.Name(view.BackgroundResource);
+
         /// <summary>The texts of every visible text view with this id name, e.g. a column of a list's rows.</summary>
         public string[] Texts(string id) => Shown().OfType<TextView>().Where(v => v.Id != -1 && Resources.Name(v.Id) == id).Select(v => v.Text).ToArray();
 

@@ -226,6 +226,7 @@ namespace Android.Support.V4.View
                 adapter.DestroyItem(this, current, page);
                 current = value;
                 Show();
+                PageSelected?.Invoke(this, new PageSelectedEventArgs(current));
             }
         }
 
@@ -236,7 +237,6 @@ namespace Android.Support.V4.View
             RemoveAllViews();
             if (adapter == null || adapter.Count == 0) return;
             page = adapter.InstantiateItem(this, current);
-            PageSelected?.Invoke(this, new PageSelectedEventArgs(current));
         }
 
         internal override string Describe() => base.Describe() + " page " + (current + 1) + "/" + adapter?.Count;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
 using WELMERIX;
+using WELMERIX.services.onyx_service;
 
 namespace GARVILIO {
     /// <summary>
@@ -85,6 +86,10 @@ namespace GARVILIO {
 
         public Task<List<filter>> getAllFilters () {
             return servicePool.UI.getAllFilters ();
+        }
+
+        public Task<List<smartSpace>> getNotifications () {
+            return new GetCampaignsPushService ().GetAllCampaigns ();
         }
 
         public Task<bool> Recommend (string userId, int eventId) {
