@@ -68,7 +68,6 @@ namespace Android.Provider
     public static class Settings
     {
         public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-        public const string ActionBluetoothSettings = "android.settings.BLUETOOTH_SETTINGS";
     }
 }
 

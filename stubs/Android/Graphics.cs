@@ -45,7 +45,6 @@ namespace Android.Graphics
     {
         public Canvas(Bitmap bitmap) { }
         public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) { }
-        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
     }
 
     /// <summary>A bitmap's size; compressing it writes a blank PNG of that size.</summary>

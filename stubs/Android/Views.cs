@@ -134,9 +134,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int ChildCount => Children.Count;
-        public View GetChildAt(int index) => Children[index];
-
         public void AddView(View child)
         {
             child.Parent = this;
@@ -238,7 +235,6 @@ namespace Android.Views
     {
         readonly Context context;
         public LayoutInflater(Context context) { this.context = context; }
-        public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)

@@ -104,10 +104,8 @@ namespace Android.Widget
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        /// <summary>What the image shows: a resource, or what Picasso was asked to load into it.</summary>
+        /// <summary>What Picasso was asked to load into the image.</summary>
         public string Shows { get; internal set; }
-
-        public void SetImageResource(int resId) { Shows = "@" + Phone.Current.Resources.Name(resId); }
 
         internal override string Describe() => base.Describe() + (Shows == null ? "" : " image=" + Shows);
     }

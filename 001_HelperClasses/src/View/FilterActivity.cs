@@ -81,10 +81,22 @@ namespace GARVILIO
             applyFilter.SetOnClickListener(this);
         }
 
+        /// <summary>
+        /// Rows of two texts: a group and its choice, or a value and whether it is chosen
+        /// </summary>
+        private void showRows(List<string[]> rows)
+        {
+            filterList.Adapter = new RowAdapter<string[]>(this, rows, Resource.Layout.filter_row, (view, row) =>
+            {
+                view.FindViewById<TextView>(Resource.Id.filterTitle).Text = row[0];
+                view.FindViewById<TextView>(Resource.Id.filterValue).Text = row[1];
+            });
+        }
+
         private void showGroups()
         {
             openGroup = -1;
-            filterList.Adapter = new FilterAdapter(this, filters.Select((f, i) => new string[] { f.title, f.values.Keys.ElementAt(choices[i]) }).ToList());
+            showRows(filters.Select((f, i) => new string[] { f.title, f.values.Keys.ElementAt(choices[i]) }).ToList());
         }
 
         private void OnItemClick(object sender, AdapterView.ItemClickEventArgs e)
@@ -92,7 +104,7 @@ namespace GARVILIO
             if (openGroup == -1)
             {
                 openGroup = e.Position;
-                filterList.Adapter = new FilterAdapter(this, filters[openGroup].values.Keys.Select((value, i) => new string[] { value, i == choices[openGroup] ? GetString(Resource.String.chosen) : "" }).ToList());
+                showRows(filters[openGroup].values.Keys.Select((value, i) => new string[] { value, i == choices[openGroup] ? GetString(Resource.String.chosen) : "" }).ToList());
             }
             else
             {
@@ -149,44 +161,6 @@ namespace GARVILIO
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.ic_chevron_left_black_24dp);
-        }
-
-        /// <summary>
-        /// Rows of two texts: a group and its choice, or a value and whether it is chosen
-        /// </summary>
-        private class FilterAdapter : BaseAdapter
-        {
-            private Activity context;
-            private List<string[]> rows;
-
-            public FilterAdapter(Activity _context, List<string[]> _rows)
-            {
-                context = _context;
-                rows = _rows;
-            }
-
-            public override int Count
-            {
-                get { return rows.Count; }
-            }
-
-            public override Java.Lang.Object GetItem(int position)
-            {
-                return null;
-            }
-
-            public override long GetItemId(int position)
-            {
-                return position;
-            }
-
-            public override View GetView(int position, View convertView, ViewGroup parent)
-            {
-                View view = context.LayoutInflater.Inflate(Resource.Layout.filter_row, parent, false);
-                view.FindViewById<TextView>(Resource.Id.filterTitle).Text = rows[position][0];
-                view.FindViewById<TextView>(Resource.Id.filterValue).Text = rows[position][1];
-                return view;
-            }
         }
     }
 }

@@ -38,7 +38,15 @@ namespace GARVILIO
             };
 
             routes = await DataPool.getInstance(this).getRoutes() ?? new List<ddwroute>();
-            routesGrid.Adapter = new RouteAdapter(this, routes);
+            routesGrid.Adapter = new RowAdapter<ddwroute>(this, routes, Resource.Layout.route_tile, (view, route) =>
+            {
+                view.FindViewById<TextView>(Resource.Id.routeTitle).Text = route.titleEn;
+                Picasso.With(this)
+                    .Load(route.imageUrl)
+                    .Transform(new CropSquareTransformation())
+                    .Placeholder(Resource.Drawable.placeholderEvent)
+                    .Into(view.FindViewById<ImageView>(Resource.Id.routeImage));
+            });
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -54,48 +62,6 @@ namespace GARVILIO
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.ic_chevron_left_black_24dp);
-        }
-
-        /// <summary>
-        /// A tile per route: its image and title
-        /// </summary>
-        private class RouteAdapter : BaseAdapter
-        {
-            private Activity context;
-            private List<ddwroute> routes;
-
-            public RouteAdapter(Activity _context, List<ddwroute> _routes)
-            {
-                context = _context;
-                routes = _routes;
-            }
-
-            public override int Count
-            {
-                get { return routes.Count; }
-            }
-
-            public override Java.Lang.Object GetItem(int position)
-            {
-                return null;
-            }
-
-            public override long GetItemId(int position)
-            {
-                return routes[position].id;
-            }
-
-            public override View GetView(int position, View convertView, ViewGroup parent)
-            {
-                View view = context.LayoutInflater.Inflate(Resource.Layout.route_tile, parent, false);
-                view.FindViewById<TextView>(Resource.Id.routeTitle).Text = routes[position].titleEn;
-                Picasso.With(context)
-                    .Load(routes[position].imageUrl)
-                    .Transform(new CropSquareTransformation())
-                    .Placeholder(Resource.Drawable.placeholderEvent)
-                    .Into(view.FindViewById<ImageView>(Resource.Id.routeImage));
-                return view;
-            }
         }
     }
 }

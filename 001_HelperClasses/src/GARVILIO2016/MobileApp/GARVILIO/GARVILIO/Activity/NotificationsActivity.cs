@@ -31,7 +31,12 @@ namespace GARVILIO
             List<smartSpace> messages = await DataPool.getInstance(this).getNotifications();
             layoutAnimating.Visibility = ViewStates.Gone;
 
-            list.Adapter = new NotificationAdapter(this, messages);
+            list.Adapter = new RowAdapter<smartSpace>(this, messages, Resource.Layout.notification_row, (view, message) =>
+            {
+                view.FindViewById<TextView>(Resource.Id.notificationName).Text = message.name;
+                view.FindViewById<TextView>(Resource.Id.notificationMessage).Text = message.message;
+                view.FindViewById<TextView>(Resource.Id.notificationDate).Text = message.date.ToString("d MMM yyyy HH:mm", CultureInfo.InvariantCulture);
+            });
             if (messages.Count == 0)
             {
                 nodata.Visibility = ViewStates.Visible;
@@ -51,45 +56,6 @@ namespace GARVILIO
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetHomeAsUpIndicator(Resource.Mipmap.back_arrow);
-        }
-
-        /// <summary>
-        /// A row per message
-        /// </summary>
-        private class NotificationAdapter : BaseAdapter
-        {
-            private Activity context;
-            private List<smartSpace> messages;
-
-            public NotificationAdapter(Activity _context, List<smartSpace> _messages)
-            {
-                context = _context;
-                messages = _messages;
-            }
-
-            public override int Count
-            {
-                get { return messages.Count; }
-            }
-
-            public override Java.Lang.Object GetItem(int position)
-            {
-                return null;
-            }
-
-            public override long GetItemId(int position)
-            {
-                return messages[position].id;
-            }
-
-            public override View GetView(int position, View convertView, ViewGroup parent)
-            {
-                View view = context.LayoutInflater.Inflate(Resource.Layout.notification_row, parent, false);
-                view.FindViewById<TextView>(Resource.Id.notificationName).Text = messages[position].name;
-                view.FindViewById<TextView>(Resource.Id.notificationMessage).Text = messages[position].message;
-                view.FindViewById<TextView>(Resource.Id.notificationDate).Text = messages[position].date.ToString("d MMM yyyy HH:mm", CultureInfo.InvariantCulture);
-                return view;
-            }
         }
     }
 }
