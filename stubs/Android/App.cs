@@ -25,7 +25,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public FragmentManager FragmentManager => new FragmentManager(this);
         internal Menu Menu { get; private set; }
-        internal bool Finishing;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -49,7 +48,7 @@ namespace Android.App
             OnCreate(null);
             OnStart();
             OnResume();
-            Menu = new Menu(this);
+            Menu = new Menu();
             OnCreateOptionsMenu(Menu);
         }
 
@@ -118,7 +117,6 @@ namespace Android.App
         internal string Title, Text;
         internal PendingIntent ContentIntent;
         internal bool AutoCancel;
-        internal int Icon;
 
         public override string ToString() => Title + ": " + Text;
 
@@ -131,7 +129,7 @@ namespace Android.App
             public Builder SetContentTitle(string title) { n.Title = title; return this; }
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetDefaults(NotificationDefaults defaults) => this;
-            public Builder SetSmallIcon(int icon) { context.Resources.Name(icon); n.Icon = icon; return this; }
+            public Builder SetSmallIcon(int icon) { context.Resources.Name(icon); return this; }
             public Builder SetAutoCancel(bool autoCancel) { n.AutoCancel = autoCancel; return this; }
             public Notification Build() => n;
         }
@@ -168,13 +166,11 @@ namespace Android.Support.V7.App
 {
     public class ActionBar
     {
-        internal int HomeIndicator;
-        internal Android.Graphics.Drawables.Drawable Background;
         public string Title { get; set; }
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable drawable) { Background = drawable; }
+        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable drawable) { }
         public void SetDisplayHomeAsUpEnabled(bool enabled) { }
         public void SetHomeButtonEnabled(bool enabled) { }
-        public void SetHomeAsUpIndicator(int resId) { Phone.Current.Resources.Name(resId); HomeIndicator = resId; }
+        public void SetHomeAsUpIndicator(int resId) => Phone.Current.Resources.Name(resId);
     }
 
     public class AppCompatActivity : Android.App.Activity

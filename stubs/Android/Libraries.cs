@@ -51,8 +51,7 @@ namespace Android.Gms.Maps.Model
     public class PolylineOptions
     {
         internal readonly List<LatLng> Points = new List<LatLng>();
-        internal int Color;
-        public PolylineOptions InvokeColor(int color) { Color = color; return this; }
+        public PolylineOptions InvokeColor(int color) => this;
         public PolylineOptions Add(params LatLng[] points) { Points.AddRange(points); return this; }
     }
 

@@ -210,7 +210,6 @@ namespace Android.Views
     class Menu : IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
-        internal Menu(App.Activity activity) { }
         public IMenuItem GetItem(int index) => Items[index];
         public int Size() => Items.Count;
     }

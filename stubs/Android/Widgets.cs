@@ -50,10 +50,9 @@ namespace Android.Widget
 
         public string Text { get; set; } = "";
         public int MaxLines { get; private set; } = int.MaxValue;
-        internal Color TextColor;
 
         public void SetText(Java.Lang.ICharSequence text, BufferType type) { Text = text.ToString(); }
-        public void SetTextColor(Color color) { TextColor = color; }
+        public void SetTextColor(Color color) { }
         public void SetMaxLines(int maxLines) { MaxLines = maxLines; }
 
         internal override string Describe() => base.Describe() + " \"" + Text + "\"" + (MaxLines == int.MaxValue ? "" : " maxLines=" + MaxLines);
