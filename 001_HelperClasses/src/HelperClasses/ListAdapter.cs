@@ -11,37 +11,15 @@ namespace GARVILIO
     /// <summary>
     /// A row per event: image, title and dates; a tap opens the event's details
     /// </summary>
-    public class ListAdapter : BaseAdapter
+    public class ListAdapter : RowAdapter<ddwevent>
     {
-        private Activity context;
-        private List<ddwevent> events;
-
-        public ListAdapter(Activity _context, List<ddwevent> _events)
+        public ListAdapter(Activity context, List<ddwevent> events)
+            : base(context, events, Resource.Layout.list_row, (view, item) => fill(context, view, item))
         {
-            context = _context;
-            events = _events;
         }
 
-        public override int Count
+        private static void fill(Activity context, View view, ddwevent item)
         {
-            get { return events.Count; }
-        }
-
-        public override Java.Lang.Object GetItem(int position)
-        {
-            return null;
-        }
-
-        public override long GetItemId(int position)
-        {
-            return events[position].id;
-        }
-
-        public override View GetView(int position, View convertView, ViewGroup parent)
-        {
-            ddwevent item = events[position];
-            View view = context.LayoutInflater.Inflate(Resource.Layout.list_row, parent, false);
-
             Validation validation = Validation.getInstance(context);
             string date = validation.convertDate(item.startDate.Day + "/" + item.startDate.Month + "/" + item.startDate.Year);
             string endDate = validation.convertDate(item.endDate.Day + "/" + item.endDate.Month + "/" + item.endDate.Year);
@@ -67,7 +45,6 @@ namespace GARVILIO
                 intent.PutExtra("ImageUrl", item.imageUrl);
                 context.StartActivity(intent);
             };
-            return view;
         }
     }
 }
