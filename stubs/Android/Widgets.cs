@@ -140,6 +140,7 @@ namespace Android.Widget
 
         internal void TapRow(int position)
         {
+            if (adapter == null || position < 0 || position >= adapter.Count) throw new InvalidOperationException("No row " + position + " in a list of " + (adapter?.Count ?? 0));
             if (ItemClick != null) ItemClick(this, new AdapterView.ItemClickEventArgs(position));
             else Children[position].PerformClick();
         }

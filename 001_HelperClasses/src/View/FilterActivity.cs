@@ -50,7 +50,7 @@ namespace GARVILIO
             applyFilter = FindViewById<TextView>(Resource.Id.applyFilter);
             filterList.ItemClick += OnItemClick;
 
-            if (From == "SEARCH")
+            if (FilterOf == "SEARCH")
             {
                 searchText.Visibility = ViewStates.Visible;
                 searchText.Text = searchValue ?? "";

@@ -156,7 +156,7 @@ namespace GARVILIO
         {           
             filterDict = (FilterActivity.filterDict != null) 
                 ? (FilterActivity.filterDict.Count == 0) 
-                ? new Dictionary<string, string>() : FilterActivity.filterDict : new Dictionary<string, string>();
+                ? new Dictionary<string, string>() : new Dictionary<string, string>(FilterActivity.filterDict) : new Dictionary<string, string>();
             
             if (showByNearMe)
             {
@@ -179,8 +179,6 @@ namespace GARVILIO
                     
                     if (!filterDict.ContainsKey("date"))  
                         filterDict.Add("date", "");                    
-                    else
-                        filterDict["date"] = "";
                 }
             }
             else
@@ -252,6 +250,7 @@ namespace GARVILIO
                 listadapter.NotifyDataSetChanged();
 
                 list.Visibility = ViewStates.Visible;
+                nodata.Visibility = ViewStates.Gone;
                 progressBar.Visibility = ViewStates.Gone;
 
                 gifContainer.LoadUrl("about:blank");
