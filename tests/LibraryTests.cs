@@ -38,6 +38,7 @@ namespace Tests
             Assert.True(two.isRecommended);
             Assert.Equal(1, two.recommendedCount);
             Assert.False((await ui.getEventDetails(3)).isRecommended);
+            Assert.Equal(new DateTime(2017, 10, 24, 17, 0, 0), garvilioEventService.ParseRfc2822Date("Tue, 24 Oct 2017 12:00:00 EST"));
         }
 
         [Fact]
@@ -68,6 +69,7 @@ namespace Tests
             Start(Today(5, 8));
             Assert.Equal(new[] { 5, 8 }, Ids(await ui.getHappeningNow()));
 
+            Locale("nl-NL");
             var near = await ui.getAroundMe(51.4398, 5.4740);
             Assert.Equal(11, near.Count);
             Assert.DoesNotContain(6, Ids(near));
@@ -136,6 +138,9 @@ namespace Tests
             Assert.True((await new locationService(http).get(4)).garvilioMusic);
             Assert.Equal(5, (await new categoryService(http).get()).Count);
             Assert.Equal("City centre", (await new routeService(http).get(2)).titleEn);
+            File.WriteAllText(Path.Combine(home, "garvilio2016", "locations.txt"), "[]");
+            Assert.Empty(await new locationService(http).get());
+            Assert.Equal(6, (await new locationService(http).refresh<location>()).Count);
             Assert.Null(await new categoryService(http).get(99));
         }
 
@@ -147,6 +152,9 @@ namespace Tests
             var hall = await spaces.get(200);
             Assert.Equal(2, hall.locationId);
             Assert.Equal("http://www.festival.example/locations/2", hall.url);
+            Start(data => ((Newtonsoft.Json.Linq.JArray)data["smartSpaces"]).Add(Newtonsoft.Json.Linq.JObject.Parse("{'id':3,'major':300,'name':'Effenaar hall','textContents':[{'value':4}]}")));
+            var effenaar = await spaces.get(300);
+            Assert.Equal((4, ""), (effenaar.locationId, effenaar.url));
             Assert.Null(await new smartSpaceService("wrong-client", "https://smartspace.example/", 42).get());
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -12,6 +13,7 @@ namespace Tests
     {
         protected FestivalServer.FestivalServer server;
         protected readonly string home = Directory.CreateTempSubdirectory("garvilio").FullName;
+        readonly CultureInfo culture = CultureInfo.CurrentCulture, threadCulture = CultureInfo.DefaultThreadCurrentCulture;
 
         public Stand() : this(null) { }
 
@@ -35,6 +37,9 @@ namespace Tests
             server = new FestivalServer.FestivalServer(file).UseAsProxy();
         }
 
+        /// <summary>Sets the locale, as a device set to it would have it, until the test ends.</summary>
+        protected static void Locale(string name) => CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo(name);
+
         /// <summary>Moves the given events' dates to today.</summary>
         protected static Action<JObject> Today(params int[] ids) => data =>
         {
@@ -46,6 +51,8 @@ namespace Tests
         {
             server.Dispose();
             Directory.Delete(home, true);
+            CultureInfo.CurrentCulture = culture;
+            CultureInfo.DefaultThreadCurrentCulture = threadCulture;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq.Expressions;
 
 namespace WELMERIX
@@ -221,8 +222,8 @@ namespace WELMERIX
             try
             {
                 var queries = new Dictionary<string, string>();
-                queries.Add("lat", lat.ToString());
-                queries.Add("long", lon.ToString());
+                queries.Add("lat", lat.ToString(CultureInfo.InvariantCulture));
+                queries.Add("long", lon.ToString(CultureInfo.InvariantCulture));
                 queries.Add("range", "10000");
                 returnList = await eventService.get(queries).ConfigureAwait(false);
                 return returnList;

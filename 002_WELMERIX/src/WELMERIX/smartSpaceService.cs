@@ -51,7 +51,7 @@ namespace WELMERIX.beacon_service
                                 major = smartSpace.Value<int?>("major") ?? 0,
                                 message = smartSpace.Value<string>("description") ?? "",
                                 name = smartSpace.Value<string>("name") ?? "",
-                                url = (content != null && content.Count > 0) ? content[1].Value<string>("value") ?? "" : "",
+                                url = (content != null && content.Count > 1) ? content[1].Value<string>("value") ?? "" : "",
                                 locationId = (content != null && content.Count > 0) ? content[0].Value<int?>("value") ?? -1 : -1
                             });
                         }

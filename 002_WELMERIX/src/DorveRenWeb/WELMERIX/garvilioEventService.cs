@@ -173,6 +173,7 @@ namespace WELMERIX
 
         public static DateTime ParseRfc2822Date(string date)
         {
+            date = date.ToLowerInvariant();
             date = date.Replace("bst", "+0100");
             date = date.Replace("gmt", "-0000");
             date = date.Replace("edt", "-0400");
@@ -194,7 +195,7 @@ namespace WELMERIX
                 if (zone.Length == 5)
                 {
                     int hours = Int32.Parse(zone.Substring(0, 3));
-                    int minutes = Int32.Parse(zone.Substring(3));
+                    int minutes = Int32.Parse(zone.Substring(0, 1) + zone.Substring(3));
                     TimeSpan offset = new TimeSpan(hours, minutes, 0);
                     result = new DateTimeOffset(result, offset).UtcDateTime;
                 }

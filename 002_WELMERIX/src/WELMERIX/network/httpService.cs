@@ -54,7 +54,7 @@ namespace WELMERIX
                         result += "?";
                         foreach (var param in httpParams)
                         {
-                            string paramRaw = param.Key + "=" + param.Value;
+                            string paramRaw = param.Key + "=" + Uri.EscapeDataString(param.Value);
                             result += paramRaw;
                             result += "&";
                         }
@@ -128,7 +128,7 @@ namespace WELMERIX
             }
             catch (Exception e)
             {
-                return null;
+                throw;
             }
         }
 
@@ -152,7 +152,7 @@ namespace WELMERIX
             }
             catch (Exception e)
             {
-                return null;
+                throw;
             }
         }
 

@@ -73,6 +73,10 @@ namespace WELMERIX
             try
             {
                 var rawresult = await http.authGet(baseExtention, null).ConfigureAwait(false);
+                if (rawresult != null)
+                {
+                    await write(rawresult).ConfigureAwait(false);
+                }
                 return await get().ConfigureAwait(false) as List<T>;
             }
             catch (Exception e)

@@ -70,7 +70,8 @@ namespace WELMERIX
                 {
                     try
                     {
-                        allThemes.Add(serialize(o));
+                        var t = serialize(o);
+                        if (t != null) allThemes.Add(t);
                     }
                     catch (Exception e)
                     {
