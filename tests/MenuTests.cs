@@ -146,9 +146,10 @@ namespace Tests
         {
             phone.Launch();
             phone.Do(() => Notifications.getInstance(phone.Context).notify("Near you", "Woven Futures is open", 1, Resource.Mipmap.icon));
-            Assert.Contains("notification Near you: Woven Futures is open", phone.Screen());
+            phone.Do(() => Notifications.getInstance(phone.Context).notify("Near you", "Material Matters is open", 2, Resource.Mipmap.icon));
+            Assert.Equal("Near you: Material Matters is open", phone.Notifications.Single().ToString());
             phone.Notification(0);
-            Assert.Equal("Woven Futures", phone.Text("details_header"));
+            Assert.Equal("Material Matters", phone.Text("details_header"));
             Assert.Empty(phone.Notifications);
 
             phone.Do(() => Notifications.getInstance(phone.Context).notify(phone.Context, "News", "Read more", "http://www.festival.example/news", Resource.Mipmap.icon));
@@ -166,22 +167,22 @@ namespace Tests
                 LoadAnimation.ZoomIn, LoadAnimation.ZoomOut, LoadAnimation.BackgroundFadeIn, LoadAnimation.BackgroundFadeOut })
                 Assert.True(load().Duration > 0);
 
-            var layer1 = new LinearLayout(phone.Context);
-            var layer2 = new LinearLayout(phone.Context);
-            string Layers() => phone.Background(layer1) + " " + phone.Background(layer2);
-            phone.Do(() => LoadAnimation.LoadBackgroudAnimationWhite(layer1, layer2));
-            Assert.Equal("halo_flare_white_560 solid_white", Layers());
-            var expected = new[] { "full_white solid_white", "full_white halo_flare_white_335", "halo_flare_white_335 halo_flare_white_335" };
-            foreach (var step in expected)
+            var white = new[] { new LinearLayout(phone.Context), new LinearLayout(phone.Context) };
+            var black = new[] { new LinearLayout(phone.Context), new LinearLayout(phone.Context) };
+            string Layers(LinearLayout[] layers) => phone.Background(layers[0]) + " " + phone.Background(layers[1]);
+            phone.Do(() => LoadAnimation.LoadBackgroudAnimationWhite(white[0], white[1]));
+            Assert.Equal("halo_flare_white_560 solid_white", Layers(white));
+            phone.Do(() => LoadAnimation.LoadBackgroudAnimationBlack(black[0], black[1]));
+            Assert.Equal("full_white solid_white", Layers(white));
+            Assert.Equal("halo_flare_black_560 solid_black_335", Layers(black));
+            var expected = new[] { ("full_white halo_flare_white_335", "full_black solid_black_335"),
+                ("halo_flare_white_560 halo_flare_white_335", "full_black halo_flare_black_335"), ("halo_flare_white_560 halo_flare_white_335", "halo_flare_black_560 halo_flare_black_335") };
+            foreach (var (whiteStep, blackStep) in expected)
             {
                 phone.Frame();
-                Assert.Equal(step, Layers());
+                Assert.Equal(whiteStep, Layers(white));
+                Assert.Equal(blackStep, Layers(black));
             }
-
-            phone.Do(() => LoadAnimation.LoadBackgroudAnimationBlack(layer1, layer2));
-            Assert.Equal("halo_flare_black_560 solid_black_335", Layers());
-            phone.Frame();
-            Assert.Equal("full_black solid_black_335", Layers());
         }
     }
 }

@@ -40,12 +40,24 @@ namespace Tests
             Assert.Equal(11, titles.Length);
             Assert.Equal("Material Matters", titles[0]);
             Assert.DoesNotContain("Printing Pavilion", titles);
+
+            phone.Fix = null;
+            phone.Launch();
+            phone.Tap("exhibition_container");
+            phone.Tap("Tab2");
+            phone.Tap("applyFilter");
+            phone.Back();
+            phone.Menu("home");
+            phone.Tap("nearme");
+            Assert.Equal("No events found", phone.Text("textShowNoData"));
+            Assert.Empty(phone.Texts("listTitle"));
         }
 
         [Fact]
         public void Activities_sort_by_today_then_near_me_again()
         {
             Start(Today(5));
+            Locale("nl-NL");
             phone.Launch();
             phone.Tap("activities_container");
             Assert.DoesNotContain("#sortContainer", phone.Screen());
@@ -89,10 +101,14 @@ namespace Tests
         [Fact]
         public void Map_of_an_event_shows_its_popup_at_once_and_goes_back()
         {
+            Locale("en-US");
             OpenExhibition(0);
+            phone.Fix = (51.4347, 5.4817);
             phone.Tap("tab_share_container");
             Assert.Single(Lines("marker "));
             Assert.Equal("Material Matters", phone.Text("textHeader"));
+            Assert.Equal("21 Oct 2017 - 29 Oct 2017", phone.Text("textHeaderDate"));
+            Assert.Equal("864 m", phone.Text("distance"));
             Assert.Contains("transform=square()", phone.Screen());
             phone.Tap("infoPopUp");
             Assert.Equal("DetailsActivity", phone.Top.GetType().Name);
@@ -120,6 +136,11 @@ namespace Tests
         public void Recommend_toggles_on_the_server_and_is_kept()
         {
             OpenExhibition(0);
+            server.Dispose();
+            phone.Tap("tab_route_container");
+            Assert.Equal("RECOMMEND", phone.Text("recommend"));
+            Assert.Equal("0", phone.Text("recommend_info"));
+            Start(null);
             phone.Tap("tab_route_container");
             Assert.Equal("RECOMMENDED", phone.Text("recommend"));
             Assert.Equal("1", phone.Text("recommend_info"));
@@ -130,6 +151,11 @@ namespace Tests
             phone.Row(0);
             Assert.Equal("RECOMMENDED", phone.Text("recommend"));
             Assert.Equal("1", phone.Text("recommend_info"));
+            server.Dispose();
+            phone.Tap("tab_route_container");
+            Assert.Equal("RECOMMENDED", phone.Text("recommend"));
+            Assert.Equal("1", phone.Text("recommend_info"));
+            Start(null);
             phone.Tap("tab_route_container");
             Assert.Equal("RECOMMEND", phone.Text("recommend"));
             Assert.Equal("0", phone.Text("recommend_info"));

@@ -103,10 +103,29 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags { OneShot = 1073741824, UpdateCurrent = 134217728 }
 
+    /// <summary>As on Android, asking again for a pending intent like one still held (same request code, activity,
+    /// action and data) gives that one, with its first extras unless UpdateCurrent; a OneShot one is let go when sent.</summary>
     public class PendingIntent
     {
         internal Intent Intent;
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
+        string key;
+        bool oneShot;
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            var key = requestCode + " " + intent.Component + " " + intent.Action + " " + intent.Data;
+            if (!Phone.Current.PendingIntents.TryGetValue(key, out var pending))
+                Phone.Current.PendingIntents[key] = pending = new PendingIntent { Intent = intent, key = key, oneShot = flags.HasFlag(PendingIntentFlags.OneShot) };
+            else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                pending.Intent = intent;
+            return pending;
+        }
+
+        internal Intent Send()
+        {
+            if (oneShot) Phone.Current.PendingIntents.Remove(key);
+            return Intent;
+        }
     }
 
     [Flags]

@@ -284,7 +284,7 @@ namespace Android.Locations
         void OnStatusChanged(string provider, Availability status, Android.OS.Bundle extras);
     }
 
-    /// <summary>GPS is on; the phone's fix goes to each listener as it registers.</summary>
+    /// <summary>GPS is on; the phone's fix goes to a listener each time it registers (as on Android, one registered twice is held once).</summary>
     public class LocationManager
     {
         public const string GpsProvider = "gps";
@@ -295,7 +295,7 @@ namespace Android.Locations
 
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {
-            listeners.Add(listener);
+            if (!listeners.Contains(listener)) listeners.Add(listener);
             if (Phone.Current.Fix != null)
                 listener.OnLocationChanged(new Location(provider) { Latitude = Phone.Current.Fix.Value.lat, Longitude = Phone.Current.Fix.Value.lon });
         }

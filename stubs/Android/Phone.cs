@@ -100,6 +100,7 @@ namespace Android.StandIn
         public List<string> Toasts { get; } = new List<string>();
         public List<AlertDialog> Dialogs { get; } = new List<AlertDialog>();
         internal List<(View view, Android.Views.Animations.Animation animation)> Animating { get; } = new List<(View, Android.Views.Animations.Animation)>();
+        internal Dictionary<string, PendingIntent> PendingIntents { get; } = new Dictionary<string, PendingIntent>();
 
         public Activity Top => Stack.LastOrDefault();
         public IList<Notification> Notifications => notifications.Posted.Values.ToList();
@@ -222,7 +223,7 @@ namespace Android.StandIn
         {
             var posted = notifications.Posted.ElementAt(n);
             if (posted.Value.AutoCancel) notifications.Posted.Remove(posted.Key);
-            StartActivity(posted.Value.ContentIntent.Intent);
+            StartActivity(posted.Value.ContentIntent.Send());
         });
 
         public GoogleMap Map => Shown().OfType<FragmentView>().Select(f => (f.Fragment as MapFragment)?.Map).FirstOrDefault(m => m != null);

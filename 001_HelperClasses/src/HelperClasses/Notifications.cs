@@ -22,7 +22,7 @@ namespace GARVILIO
             {
                 var intent = new Intent(context, typeof(DetailsActivity));
                 intent.PutExtra("Id", eventId);
-                var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot);
+                var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                 Notification notification = new Notification.Builder(context)
                     .SetContentIntent(pendingIntent)

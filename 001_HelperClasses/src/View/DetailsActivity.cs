@@ -281,13 +281,13 @@ namespace GARVILIO
             switch (requestCode)
             {
                 case 0:
-                    if (grantResults[0] == Permission.Granted)
+                    if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                     {                       
                         StrorageAccess();
                     }
                     break;
                 case 1:
-                    if (grantResults[0] == Permission.Granted)
+                    if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                     {
                         recommendThisEvent();
                     }
@@ -372,6 +372,16 @@ namespace GARVILIO
                         RunOnUiThread(() => recommends.Text = (--Events.eventDetails.recommendedCount).ToString());
                         recommendClicked = false;
                     }
+                    else
+                    {
+                        RunOnUiThread(() =>
+                        {
+                            recommendText.ClearAnimation();
+                            recommendText.Text = "RECOMMENDED";
+                            recommendText.SetTextColor(Resources.GetColor(Resource.Color.white));
+                        });
+                        recommendClicked = false;
+                    }
 
                 }
             }
@@ -397,6 +407,16 @@ namespace GARVILIO
                        RunOnUiThread(() => recommends.Text = (++Events.eventDetails.recommendedCount).ToString());
                        recommendClicked = false;
                     }                    
+                    else
+                    {
+                        RunOnUiThread(() =>
+                        {
+                            recommendText.ClearAnimation();
+                            recommendText.Text = "RECOMMEND";
+                            recommendText.SetTextColor(Resources.GetColor(Resource.Color.primary));
+                        });
+                        recommendClicked = false;
+                    }
                 }
             }            
 

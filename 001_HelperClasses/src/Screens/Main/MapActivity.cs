@@ -20,6 +20,7 @@ using Newtonsoft.Json;
 using Square.Picasso;
 using System.Linq;
 using System.Runtime;
+using System.Globalization;
 namespace GARVILIO
 {
     // ------------------------ Google Maps ------------------------ // 
@@ -51,7 +52,13 @@ namespace GARVILIO
         protected override void OnResume()
         {
             base.OnResume();
-            if (loaded == true) LocationManagerSetup();
+            if (loaded == false) LocationManagerSetup();
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            locMgr.RemoveUpdates(this);
         }
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -262,8 +269,8 @@ namespace GARVILIO
                 .Into(image);
 
             Validation validation = Validation.getInstance(this);
-            string[] startSplit = ddwevent.startDate.ToString().Split(' ');
-            string[] endSplit = ddwevent.endDate.ToString().Split(' ');
+            string[] startSplit = ddwevent.startDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture).Split(' ');
+            string[] endSplit = ddwevent.endDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture).Split(' ');
             string start = validation.convertDate(startSplit[0]);
             string end = validation.convertDate(endSplit[0]);
 

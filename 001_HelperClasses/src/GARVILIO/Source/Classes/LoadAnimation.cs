@@ -84,13 +84,13 @@ namespace GARVILIO
 			layer1.SetBackgroundResource (Resource.Drawable.halo_flare_white_560);
 			layer2.SetBackgroundResource (Resource.Drawable.halo_flare_white_335);
 
-			layer2_anim1 = BackgroundFadeOut ();
-			layer2_anim2 = BackgroundFadeIn ();
-			layer2_anim3 = BackgroundFadeOut ();
-			layer2_anim4 = BackgroundFadeIn ();
+			var layer2_anim1 = BackgroundFadeOut ();
+			var layer2_anim2 = BackgroundFadeIn ();
+			var layer2_anim3 = BackgroundFadeOut ();
+			var layer2_anim4 = BackgroundFadeIn ();
 
-			layer2_delay1 = BackgroundFadeOut ();
-			layer2_delay2 = BackgroundFadeIn ();
+			var layer2_delay1 = BackgroundFadeOut ();
+			var layer2_delay2 = BackgroundFadeIn ();
 			layer2_delay2.Duration = 20000;
 			layer2_anim1.Duration = 3000;
 
@@ -110,7 +110,7 @@ namespace GARVILIO
 			};
 
 			layer2_anim4.AnimationEnd += delegate {
-				layer1.SetBackgroundResource (Resource.Drawable.halo_flare_white_335);
+				layer1.SetBackgroundResource (Resource.Drawable.halo_flare_white_560);
 				layer2.StartAnimation (layer2_delay1);
 			};
 
@@ -131,13 +131,13 @@ namespace GARVILIO
 			layer1.SetBackgroundResource (Resource.Drawable.halo_flare_black_560);
 			layer2.SetBackgroundResource (Resource.Drawable.halo_flare_black_335);
 
-			layer2_anim1 = BackgroundFadeOut ();
-			layer2_anim2 = BackgroundFadeIn ();
-			layer2_anim3 = BackgroundFadeOut ();
-			layer2_anim4 = BackgroundFadeIn ();
+			var layer2_anim1 = BackgroundFadeOut ();
+			var layer2_anim2 = BackgroundFadeIn ();
+			var layer2_anim3 = BackgroundFadeOut ();
+			var layer2_anim4 = BackgroundFadeIn ();
 
-			layer2_delay1 = BackgroundFadeOut ();
-			layer2_delay2 = BackgroundFadeIn ();
+			var layer2_delay1 = BackgroundFadeOut ();
+			var layer2_delay2 = BackgroundFadeIn ();
 			layer2_delay2.Duration = 20000;
 			layer2_anim1.Duration = 3000;
 
@@ -157,7 +157,7 @@ namespace GARVILIO
 			};
 
 			layer2_anim4.AnimationEnd += delegate {
-				layer1.SetBackgroundResource (Resource.Drawable.halo_flare_black_335);
+				layer1.SetBackgroundResource (Resource.Drawable.halo_flare_black_560);
 				layer2.StartAnimation (layer2_delay1);
 			};
 

@@ -625,6 +625,9 @@ namespace GARVILIO
                 visitorinfoTicketsInfoContainer.Visibility = ViewStates.Gone;
                 visitorinfoeTicketsInfoContainer.Visibility = ViewStates.Gone;
                 visitorinfoGARVILIOTalksInfoContainer.Visibility = ViewStates.Gone;
+                foreach (var text in new[] { visitorsinfoAboutText, visitorsinfoAreasText, visitorsinfoVolvoDesignRidesText, visitorinfoABNAMRObikesText, visitorinfoHoponHopBusText,
+                    visitorinfoTicketsText, visitorinfoeTicketsText, visitorsinfoGARVILIOMusicText, visitorinfoGARVILIOTalksText })
+                    text.SetTextColor(Resources.GetColor(Resource.Color.grey_color));
 
 
                 SupportActionBar.Title = "";

@@ -17,6 +17,7 @@ using Android.Support.V4.App;
 using Android.Locations;
 using Android.Content.PM;
 using Android.Webkit;
+using System.Globalization;
 
 namespace GARVILIO
 {
@@ -49,6 +50,7 @@ namespace GARVILIO
         protected override void OnResume()
         {
             base.OnResume();
+            InitializeLocationManager();
 
             if(reload)
             {
@@ -163,14 +165,14 @@ namespace GARVILIO
                 if (CurrentLocation.myLocation != null)
                 {
                     if (!filterDict.ContainsKey("lat"))                    
-                        filterDict.Add("lat", CurrentLocation.myLocation.Latitude.ToString());                    
+                        filterDict.Add("lat", CurrentLocation.myLocation.Latitude.ToString(CultureInfo.InvariantCulture));                    
                     else
-                        filterDict["lat"] = CurrentLocation.myLocation.Latitude.ToString();
+                        filterDict["lat"] = CurrentLocation.myLocation.Latitude.ToString(CultureInfo.InvariantCulture);
                     
                     if (!filterDict.ContainsKey("long")) 
-                        filterDict.Add("long", CurrentLocation.myLocation.Longitude.ToString());                    
+                        filterDict.Add("long", CurrentLocation.myLocation.Longitude.ToString(CultureInfo.InvariantCulture));                    
                     else
-                        filterDict["long"] = CurrentLocation.myLocation.Longitude.ToString();
+                        filterDict["long"] = CurrentLocation.myLocation.Longitude.ToString(CultureInfo.InvariantCulture);
                     
                     if (!filterDict.ContainsKey("range"))  
                         filterDict.Add("range", "");                    
@@ -234,6 +236,8 @@ namespace GARVILIO
                 case "AROUND ME":
                     if (CurrentLocation.myLocation != null)
                         Events.eventsList = await DataPool.getInstance(this).getNearMe(CurrentLocation.myLocation.Latitude, CurrentLocation.myLocation.Longitude);
+                    else
+                        Events.eventsList = null;
                     break;
                 case "SEARCH":
                     Events.eventsList = await (DataPool.getInstance(this)).getSearchList(filterDict, string.Empty);
@@ -272,11 +276,11 @@ namespace GARVILIO
             {
                 if (FilterActivity.filterDict.Count > 0)
                 {
-                    filter.SetIcon(Resources.GetDrawable(Resource.Drawable.filtericon_filtered));
+                    filter?.SetIcon(Resources.GetDrawable(Resource.Drawable.filtericon_filtered));
                 }
                 else
                 {
-                    filter.SetIcon(Resources.GetDrawable(Resource.Drawable.Filter));
+                    filter?.SetIcon(Resources.GetDrawable(Resource.Drawable.Filter));
                 }
             }
         }
