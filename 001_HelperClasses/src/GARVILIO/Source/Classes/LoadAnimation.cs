@@ -12,14 +12,6 @@ namespace GARVILIO
 	{
 		private static Context context;
 
-		private static Android.Views.Animations.Animation layer2_anim1;
-		private static Android.Views.Animations.Animation layer2_anim2;
-		private static Android.Views.Animations.Animation layer2_anim3;
-		private static Android.Views.Animations.Animation layer2_anim4;
-
-		private static Android.Views.Animations.Animation layer2_delay1;
-		private static Android.Views.Animations.Animation layer2_delay2;
-
 		public static void setContext(Context _context) {
 			context = _context;
 		}
