@@ -452,10 +452,10 @@ namespace GARVILIO
                     }
                     refreshList();
 
-                    Animation zoomaniw = LoadAnimation.SlideUp();
-                    sortContainer.StartAnimation(zoomaniw);
+                    Animation animation = LoadAnimation.SlideUp();
+                    sortContainer.StartAnimation(animation);
 
-                    zoomaniw.AnimationEnd += (sender, e) =>
+                    animation.AnimationEnd += (sender, e) =>
                     {
                         sortContainer.Visibility = ViewStates.Gone;
                         sortContainer.ClearAnimation();
@@ -493,10 +493,10 @@ namespace GARVILIO
 
                     refreshList();
 
-                    Animation zoomaniw1 = LoadAnimation.SlideUp();
-                    sortContainer.StartAnimation(zoomaniw1);
+                    Animation animation1 = LoadAnimation.SlideUp();
+                    sortContainer.StartAnimation(animation1);
 
-                    zoomaniw1.AnimationEnd += (sender, e) =>
+                    animation1.AnimationEnd += (sender, e) =>
                     {
                         sortContainer.Visibility = ViewStates.Gone;
                         sortContainer.ClearAnimation();

@@ -56,7 +56,7 @@ namespace WELMERIX
             }
         }
 
-        public override async Task<List<ddwevent>> refresh<ddwevent>()
+        public override async Task<List<T>> refresh<T>()
         {
             try
             {
@@ -65,7 +65,7 @@ namespace WELMERIX
                 {
                     await write(garvilioEventJstr).ConfigureAwait(false);
                 }
-                return await get().ConfigureAwait(false) as List<ddwevent>;
+                return await get().ConfigureAwait(false) as List<T>;
             }
             catch (Exception e)
             {
@@ -186,8 +186,8 @@ namespace WELMERIX
             date = date.Replace("pst", "-0800");
             DateTime result = DateTime.MinValue;
 
-            Regex rome = new Regex(@"(?:(?:Mon|Tue|Wed|Thu|Fri|Sat|Sun), )?(?<DateTime>\d{1,2} (?:Jan|Feb|Mar|Apr|May|Jun|Jul|Aug|Sep|Oct|Nov|Dec) \d{4} \d{2}\:\d{2}(?:\:\d{2})?)(?: (?<TimeZone>[\+-]\d{4}))?", RegexOptions.IgnoreCase);
-            Match match = rome.Match(date);
+            Regex regex = new Regex(@"(?:(?:Mon|Tue|Wed|Thu|Fri|Sat|Sun), )?(?<DateTime>\d{1,2} (?:Jan|Feb|Mar|Apr|May|Jun|Jul|Aug|Sep|Oct|Nov|Dec) \d{4} \d{2}\:\d{2}(?:\:\d{2})?)(?: (?<TimeZone>[\+-]\d{4}))?", RegexOptions.IgnoreCase);
+            Match match = regex.Match(date);
             if (match.Success)
             {
                 result = DateTime.ParseExact(match.Groups["DateTime"].Value.TrimStart('0'), new string[] { "d MMM yyyy HH:mm", "d MMM yyyy HH:mm:ss", "d MMM yyyy hh:mm", "d MMM yyyy hh:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
@@ -205,12 +205,12 @@ namespace WELMERIX
 
         public static ddwevent serialize(JToken ddweventJtoken)
         {
-            ddwevent ddweventlist = new ddwevent();
+            ddwevent garvilioEvent = new ddwevent();
 
             try
             {
                 
-                ddweventlist = new ddwevent
+                garvilioEvent = new ddwevent
                 {
                     id = ddweventJtoken.Value<int?>("id") ?? 0,
                     startDate = ddweventJtoken.Value<DateTime?>("startDate") ?? DateTime.Now,
@@ -240,13 +240,13 @@ namespace WELMERIX
                     recommendedCount = ddweventJtoken.Value<int?>("visitorCount") ?? 0
                 };
 
-                if (ddweventlist.dates.Count > 0)
+                if (garvilioEvent.dates.Count > 0)
                 {
-                    date firstdate = ddweventlist.dates[0];
+                    date firstdate = garvilioEvent.dates[0];
                     date enddate;
-                    date lastdate = ddweventlist.dates[ddweventlist.dates.Count - 1];
-                    enddate = ddweventlist.dates[0];
-                    foreach (date dateobject in ddweventlist.dates)
+                    date lastdate = garvilioEvent.dates[garvilioEvent.dates.Count - 1];
+                    enddate = garvilioEvent.dates[0];
+                    foreach (date dateobject in garvilioEvent.dates)
                     {
                         DateTime now = DateTime.Now;
                         DateTime dt = DateTime.Parse(dateobject.startTime.ToString());
@@ -261,15 +261,15 @@ namespace WELMERIX
                     DateTime endtimeDateTime = DateTime.Parse(enddate.endTime.ToString());
                     DateTime endtimeLastDateTime = DateTime.Parse(lastdate.endTime.ToString());
 
-                    ddweventlist.startDate = starttimeDateTime;
-                    ddweventlist.endDate = new DateTime(endtimeLastDateTime.Year, endtimeLastDateTime.Month, endtimeLastDateTime.Day, endtimeDateTime.Hour, endtimeDateTime.Minute, endtimeDateTime.Second);
+                    garvilioEvent.startDate = starttimeDateTime;
+                    garvilioEvent.endDate = new DateTime(endtimeLastDateTime.Year, endtimeLastDateTime.Month, endtimeLastDateTime.Day, endtimeDateTime.Hour, endtimeDateTime.Minute, endtimeDateTime.Second);
                 }
 
-                return ddweventlist;
+                return garvilioEvent;
             }
             catch (Exception)
             {
-                return ddweventlist;
+                return garvilioEvent;
             }
         }
     }

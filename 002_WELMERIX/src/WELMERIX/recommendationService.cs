@@ -135,7 +135,7 @@ namespace WELMERIX
             }
         }
 
-        public override async Task<List<ddwevent>> refresh<ddwevent>()
+        public override async Task<List<T>> refresh<T>()
         {
             return null;
         }
