@@ -97,7 +97,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23 }
+    public enum BuildVersionCodes { Kitkat = 19, M = 23 }
 
     public static class Build
     {

@@ -514,7 +514,7 @@ namespace GARVILIO
 
             Provider = LocationManager.GpsProvider;
 
-            if ((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.M) // Below Marshmallow
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M) // Below Marshmallow
             {
                 if (statusOfGPS)
                 {

@@ -65,17 +65,16 @@ namespace GARVILIO
             setActionBar();
             LoadAnimation.setContext(this);
 
-            if ((int)Build.VERSION.SdkInt > 19)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.Kitkat)
             {
                 // Colored status bar
-                Window window = Window;
-                window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
-                window.ClearFlags(WindowManagerFlags.TranslucentStatus);
-                window.SetStatusBarColor(Resources.GetColor(Resource.Color.overlayColor));
+                Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
+                Window.ClearFlags(WindowManagerFlags.TranslucentStatus);
+                Window.SetStatusBarColor(Resources.GetColor(Resource.Color.overlayColor));
             }
 
             permission = "android.permission.READ_PHONE_STATE";
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 if (Validation.getInstance(this).DeviceID == null) {
 					Validation.getInstance(this).DeviceID = Validation.getInstance(this).GetDeviceID(this);
@@ -83,7 +82,7 @@ namespace GARVILIO
             }
             else
             {
-                if (CheckCallingOrSelfPermission(permission) != (int)global::Android.Content.PM.Permission.Granted)
+                if (CheckCallingOrSelfPermission(permission) != Permission.Granted)
                 {
                     string[] permissions = {
                         "android.permission.READ_PHONE_STATE"

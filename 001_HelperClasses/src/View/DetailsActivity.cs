@@ -68,15 +68,13 @@ namespace GARVILIO
 
         int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / Resources.DisplayMetrics.Density);
         }
 
         async Task<int> setDp()
         {
             var dm = Resources.DisplayMetrics;
             var widthInDp = ConvertPixelsToDp(dm.WidthPixels);
-            var heightInDp = ConvertPixelsToDp(dm.HeightPixels);
 
             int id = Intent.GetIntExtra("Id", -1);
 
@@ -165,8 +163,6 @@ namespace GARVILIO
 
             detailsHeader.Text = Events.eventDetails.title;
             var validation = Validation.getInstance(this);
-            var StDateSplitted = Events.eventDetails.startDate.ToString().Split(' ');
-            var EndDateSplitted = Events.eventDetails.endDate.ToString().Split(' ');
 
             string date = validation.convertDate(Events.eventDetails.startDate.Day + "/" + Events.eventDetails.startDate.Month + "/" + Events.eventDetails.startDate.Year);
             string endDate = validation.convertDate(Events.eventDetails.endDate.Day + "/" + Events.eventDetails.endDate.Month + "/" + Events.eventDetails.endDate.Year);
@@ -299,7 +295,7 @@ namespace GARVILIO
 
         private void StrorageAccess()
         {
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 Share.shareScreen(this);
             }
@@ -307,7 +303,7 @@ namespace GARVILIO
             {
 
                 permission = "android.permission.READ_EXTERNAL_STORAGE";
-                if (CheckCallingOrSelfPermission(permission) != (int)global::Android.Content.PM.Permission.Granted)
+                if (CheckCallingOrSelfPermission(permission) != Permission.Granted)
                 {
                     string[] permissions = {
                         "android.permission.READ_EXTERNAL_STORAGE",
@@ -325,14 +321,14 @@ namespace GARVILIO
         private void PhoneAccess() {
 
             permission = "android.permission.READ_PHONE_STATE";
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 recommendThisEvent();
 
             }
             else
             {
-                if (CheckCallingOrSelfPermission(permission) != (int)global::Android.Content.PM.Permission.Granted)
+                if (CheckCallingOrSelfPermission(permission) != Permission.Granted)
                 {
                     string[] permissions = {
                         "android.permission.READ_PHONE_STATE"

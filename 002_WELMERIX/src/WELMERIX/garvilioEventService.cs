@@ -35,7 +35,7 @@ namespace WELMERIX
                     String garvilioEventJstr = await http.authGet(baseExtention).ConfigureAwait(false);
                     if (garvilioEventJstr != null)
                     {
-                        await write(garvilioEventJstr).ConfigureAwait(false); ;
+                        await write(garvilioEventJstr).ConfigureAwait(false);
                         JArray garvilioEventJlist = JArray.Parse(garvilioEventJstr);
                         if (garvilioEventJlist != null)
                         {
@@ -217,20 +217,20 @@ namespace WELMERIX
                     endDate = ddweventJtoken.Value<DateTime?>("endDate") ?? DateTime.Now,
                     title = ddweventJtoken.Value<String>("title") ?? "",
                     imageUrl = ddweventJtoken.Value<String>("imageUrl") ?? "",
-                    themes = themeService.serialize(ddweventJtoken.Value<JArray>("themes") ?? null),
-                    images = imageService.serialize(ddweventJtoken.Value<JArray>("images") ?? null),
-                    videos = videoService.serialize(ddweventJtoken.Value<JArray>("videos") ?? null),
-                    type = garvilioTypeService.serialize(ddweventJtoken.Value<JToken>("type") ?? null),
-                    location = locationService.serialize(ddweventJtoken.Value<JToken>("location") ?? null),
-                    categories = categoryService.serialize(ddweventJtoken.Value<JArray>("categories") ?? null),
-                    members = memberService.serialize(ddweventJtoken.Value<JArray>("members") ?? null),
+                    themes = themeService.serialize(ddweventJtoken.Value<JArray>("themes")),
+                    images = imageService.serialize(ddweventJtoken.Value<JArray>("images")),
+                    videos = videoService.serialize(ddweventJtoken.Value<JArray>("videos")),
+                    type = garvilioTypeService.serialize(ddweventJtoken.Value<JToken>("type")),
+                    location = locationService.serialize(ddweventJtoken.Value<JToken>("location")),
+                    categories = categoryService.serialize(ddweventJtoken.Value<JArray>("categories")),
+                    members = memberService.serialize(ddweventJtoken.Value<JArray>("members")),
                     organizationName = ddweventJtoken.Value<String>("organizationName") ?? "",
                     organizationWebsite = ddweventJtoken.Value<String>("organizationWebsite") ?? "",
                     pressUrl = ddweventJtoken.Value<String>("pressUrl") ?? "",
                     websiteUrl = ddweventJtoken.Value<String>("websiteUrl") ?? "",
                     publishedAt = ddweventJtoken.Value<DateTime?>("publishedAt") ?? DateTime.Now,
-                    dates = dateService.serialize(ddweventJtoken.Value<JArray>("dates") ?? null),
-                    routes = routeService.serialize(ddweventJtoken.Value<JArray>("routes") ?? null),
+                    dates = dateService.serialize(ddweventJtoken.Value<JArray>("dates")),
+                    routes = routeService.serialize(ddweventJtoken.Value<JArray>("routes")),
                     introEn = ddweventJtoken.Value<String>("introEn") ?? "",
                     introNl = ddweventJtoken.Value<String>("introNl") ?? "",
 					latitude = ddweventJtoken.Value<double?>("latitude") ?? 0,

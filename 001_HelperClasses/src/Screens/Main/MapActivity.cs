@@ -269,10 +269,8 @@ namespace GARVILIO
                 .Into(image);
 
             Validation validation = Validation.getInstance(this);
-            string[] startSplit = ddwevent.startDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture).Split(' ');
-            string[] endSplit = ddwevent.endDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture).Split(' ');
-            string start = validation.convertDate(startSplit[0]);
-            string end = validation.convertDate(endSplit[0]);
+            string start = validation.convertDate(ddwevent.startDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture));
+            string end = validation.convertDate(ddwevent.endDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture));
 
             if (!start.Equals(end)) start += " - " + end;
 
@@ -305,7 +303,7 @@ namespace GARVILIO
             statusOfGPS = locMgr.IsProviderEnabled(LocationManager.GpsProvider);
             Provider = LocationManager.GpsProvider;
 
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 if (statusOfGPS) InitializeLocationManager();
             }

@@ -18,7 +18,7 @@ namespace WELMERIX.services.beacon_service
         {
             try
             {
-                string url = "os=android&uuid=" + uuid + "&major=" + major + "&minor=" + minor + "&deviceid=" + deviceId + "&intdate=" + DateTime.Now + "" ?? "";
+                string url = "os=android&uuid=" + uuid + "&major=" + major + "&minor=" + minor + "&deviceid=" + deviceId + "&intdate=" + DateTime.Now;
 
                 if (!baseUrl.EndsWith("?"))
                     baseUrl += "?";
