@@ -7,7 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Widget;
 using Android.Views;
 using Android.Text;
-using Android.Text.Method;
 using Android.Graphics;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;

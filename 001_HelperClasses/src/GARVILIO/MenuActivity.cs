@@ -9,11 +9,9 @@ using Android.OS;
 using Newtonsoft.Json;
 using Android.Bluetooth;
 using Android.Graphics.Drawables;
-using Android.Animation;
 
 using GARVILIO;
 using Android.Content;
-using Android.Hardware;
 using Android.Content.PM;
 using Android.Support.V7.Widget;
 

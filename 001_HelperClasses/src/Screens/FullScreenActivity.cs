@@ -2,7 +2,6 @@ using Android.App;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.Support.V4.View;
-using Android.Support.V4.View.Animation;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;

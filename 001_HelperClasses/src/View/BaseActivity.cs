@@ -13,7 +13,6 @@ using Android.Webkit;
 using UK.CO.Chrisjenx.Calligraphy;
 using Android.Support.V4.App;
 using Android.Graphics;
-using Android.Support.V4.Widget;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 

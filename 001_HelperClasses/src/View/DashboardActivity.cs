@@ -7,7 +7,6 @@ using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Android.Media;
 using Android.Views.Animations;
 using Java.Lang;
 using Android.Content;

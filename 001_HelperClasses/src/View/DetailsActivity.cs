@@ -9,8 +9,6 @@ using Android.Support.V4.App;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Text;
-using Android.Text.Method;
-using Android.Text.Style;
 using Android.Views;
 using Android.Views.Animations;
 using Android.Webkit;
