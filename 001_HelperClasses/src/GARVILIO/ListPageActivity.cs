@@ -49,7 +49,7 @@ namespace GARVILIO
         protected override void OnResume()
         {
             base.OnResume();
-            InitializeLocationManager();
+            if (CheckCallingOrSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Permission.Granted) InitializeLocationManager();
 
             if(reload)
             {
